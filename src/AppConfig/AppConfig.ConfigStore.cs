@@ -696,7 +696,7 @@ namespace AppConfig
             ConfigEntry entry = this.entries[index];
             if (entry.Value.StartsWith(":", StringComparison.Ordinal))
             {
-                return System.Drawing.Color.FromName(entry.Value.Substring(3));
+                return System.Drawing.Color.FromName(entry.Value.Substring(1));
             }
 
             if (entry.Value.StartsWith("RGB:", StringComparison.Ordinal))
@@ -793,9 +793,8 @@ namespace AppConfig
             {
                 return defaultValue;
             }
-            // Only a boxed double survives this cast. SetValue(double) stores a string, so it does
-            // not produce a value this reader accepts.
-            return (null == this.registryKey.GetValue(valueName)) ? defaultValue : (double)this.registryKey.GetValue(valueName);
+            // SetValue(double) stores the value as text, so it is converted back, not cast.
+            return (null == this.registryKey.GetValue(valueName)) ? defaultValue : Convert.ToDouble(this.registryKey.GetValue(valueName));
         }
 
         /// <summary>

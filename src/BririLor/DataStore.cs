@@ -89,7 +89,7 @@ namespace BririLor
             MetalURL = 70,
         };
 
-        public const int HEADER_SIZE = 25;
+        public const int HEADER_SIZE = 27;
         private string sFile;                                           // name of the data store file
         private string sErr;                                            // error in plain text if something went wrong
         private bool bOpen;                                             // flag to indicate if the datastore is opened
@@ -99,7 +99,7 @@ namespace BririLor
         private bool readOnly;                                          // flag to indicate if opened as read only
         private uint[] crcTable;                                        // table for computing CRC32                    
         private uint crc32;                                             // storage for computing CRC32 when reading/writing
-        private const string WZFILE = "BRIRILOR2";                        // 7 chars to id a valid data store
+        private const string WZFILE = "BRIRILOR2";                        // 9 chars to id a valid data store
         private int iVersion;                                           // the datastore class version number, must be >= vFile
         private bool bCrcUse;                                           // if TRUE, use CRC - generally only for read only files
         private StorageType sType;                                      // type of the storage
@@ -369,7 +369,7 @@ namespace BririLor
                 }
                 bOpen = true;
 
-                if (!ReadPString(7).Equals(WZFILE)) throw new Exception("could not read file ID string");
+                if (!ReadPString(WZFILE.Length).Equals(WZFILE)) throw new Exception("could not read file ID string");
                 iVersion = ReadInteger();
                 if (iVersion > GetVersion(sType)) throw new Exception("Data store version mismatch"); // runtime version is backward compatable
                 iEffective = (int)fData.Position;
@@ -448,7 +448,7 @@ namespace BririLor
                 fData = new FileStream(sFile, FileMode.Open, FileAccess.Read, FileShare.Read, iBufferSize);
                 readOnly = true;
                 bOpen = true;
-                if (!ReadPString(7).Equals(WZFILE)) throw new Exception("could not read file ID string");
+                if (!ReadPString(WZFILE.Length).Equals(WZFILE)) throw new Exception("could not read file ID string");
                 iVersion = ReadInteger();
                 fileVersion = iVersion;
                 iEffective = (int)fData.Position;
@@ -696,8 +696,7 @@ namespace BririLor
         {
             if (data.Length == 0) return true;
             string res = enc.Extract(data);
-            return (enc.Valid == true) ? false : true;
-            
+            return enc.Valid;
         }
 
         public uint GC32(string data)

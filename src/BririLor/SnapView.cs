@@ -396,6 +396,9 @@ namespace BririLor
                 //
                 if (wrState.OpenKey(true))
                 {
+                    // The saved position replaces the centred start, which Mono applies after
+                    // Load.
+                    StartPosition = FormStartPosition.Manual;
                     // Each stored value falls back to the current one, so a missing entry leaves
                     // that dimension unchanged.
                     Left = wrState.ReadValue(ResourceStrings.ReadString(4633), Left);
