@@ -12,7 +12,7 @@ namespace SnapView.Tests
         {
             "; settings", "name=Anne", "", "[Main]", "Count=42", "Big=9000000000", "Small=-7", "Tiny=200",
             "Flag=True", "Ratio=2.5", "When=2024-03-05 14:30:15.5", "Known=:Red", "Rgb=RGB:10,20,30",
-            "no equals line", "; trailing comment", "", "[Other]", "a = b=c"
+            "no equals line", "; trailing comment", "", "[Other]", "a = b=c", "", "[Empty]", "; none yet"
         };
 
         private static ConfigStore FileStore(string path)
@@ -59,18 +59,21 @@ namespace SnapView.Tests
             store.SetValue("Main", "Count", 43);
             store.SetValue("Main", "Added", "x");
             store.SetValue("Fresh", "Shade", Color.Green);
+            store.SetValue("Empty", "First", "y");
             Assert.True(store.SaveFile());
 
             Assert.Equal(new[]
             {
                 "; settings", "name=Anne", "", "[Main]", "Count=43", "Big=9000000000", "Small=-7", "Tiny=200",
                 "Flag=True", "Ratio=2.5", "When=2024-03-05 14:30:15.5", "Known=:Red", "Rgb=RGB:10,20,30", "Added=x",
-                "; trailing comment", "", "[Other]", "a=b=c", "", "[Fresh]", "Shade=:Green"
+                "; trailing comment", "", "[Other]", "a=b=c", "", "[Empty]", "First=y", "; none yet",
+                "", "[Fresh]", "Shade=:Green"
             }, File.ReadAllLines(path));
             store = FileStore(path);
             Assert.Equal(43, store.GetInt("Main", "Count", 0));
             Assert.Equal("x", store.GetValue("Main", "Added", "none"));
             Assert.Equal(Color.Green, store.GetColor("Fresh", "Shade", Color.Empty));
+            Assert.Equal("y", store.GetValue("Empty", "First", "none"));
         }
 
         [Fact]

@@ -97,12 +97,15 @@ namespace SnapView.Tests
             ds.Create(true);
             ds.WriteInteger(4242);
             ds.SetDate(new DateTime(2020, 5, 6, 7, 8, 0));
+            ds.WriteInteger(99);
             ds.Close();
 
             ds = NewStore(path, false);
             Assert.True(ds.Open(), ds.ErrorMessage);
             Assert.Equal(new DateTime(2020, 5, 6), ds.EffectiveDate);
-            ds.ReadInteger();
+            Assert.Equal(4242, ds.ReadInteger());
+            Assert.Equal(new DateTime(2020, 5, 6, 7, 8, 0), ds.EffectiveDateTime);
+            Assert.Equal(99, ds.ReadInteger());
             ds.Rewind();
             Assert.Equal(4242, ds.ReadInteger());
             ds.Close();

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using BririLor;
 using Xunit;
@@ -82,6 +83,29 @@ namespace SnapView.Tests
             Assert.Throws<Exception>(() => Common.StringToShort("70000", "Count"));
             Assert.Throws<Exception>(() => Common.StringToLong("-3", "Big"));
             Assert.Throws<Exception>(() => Common.StringToBool("maybe", "Flag"));
+        }
+
+        [Fact]
+        public void ValidEMailTakesNetAndCapitalLetters()
+        {
+            Assert.True(Common.ValidEMail("anne@example.net"));
+            Assert.True(Common.ValidEMail("Anne@Example.COM"));
+            Assert.False(Common.ValidEMail("anne@example"));
+        }
+
+        [Fact]
+        public void CopiedSettingsKeepAFontOfTheirOwn()
+        {
+            AppSettings source = new AppSettings();
+            AppSettings target = new AppSettings();
+            source.Copy(ref target);
+            source.TVFont = new Font(FontFamily.GenericSansSerif, 12f);
+            using (Bitmap image = new Bitmap(40, 20))
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.DrawString("x", target.TVFont, Brushes.Black, 0, 0);
+            }
+            Assert.Equal(8f, target.TVFont.Size);
         }
 
         [Fact]

@@ -109,6 +109,20 @@ namespace SnapView.Tests
             int rowHeight = grid.Rows[0].Height;
             int room = grid.ClientSize.Height - SystemInformation.HorizontalScrollBarHeight;
             Assert.InRange(room, (shown + 1) * rowHeight, (shown + 2) * rowHeight - 1);
+
+            form.ClientSize = new System.Drawing.Size(400, rowHeight);
+            Application.DoEvents();
+            support.SetLastCellRow();
+            Assert.Equal(99, grid.FirstDisplayedCell.RowIndex);
+        }
+
+        [Fact]
+        public void TopLeftCellSavedBeforeTheFirstFillRecallsTheTop()
+        {
+            support.SaveTopLeftCell();
+            Fill(20);
+            support.RecallTopLeftCell();
+            Assert.Equal(0, grid.FirstDisplayedCell.RowIndex);
         }
     }
 }

@@ -375,6 +375,7 @@ namespace AppConfig
             ConfigEntry entry;
 
             int index;
+            int first = -1;
 
             // Stops at the first key that matches, ignoring case. sectionFound records whether the
             // section has any entry at all, even if the key is not in it.
@@ -384,6 +385,10 @@ namespace AppConfig
                 if (String.Compare(entry.Section, section, StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     sectionFound = true;
+                    if (first < 0)
+                    {
+                        first = index;
+                    }
                     if (String.Compare(entry.Key, key, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         keyFound = true;
@@ -457,6 +462,17 @@ namespace AppConfig
                         }
                         break;
                     }
+                }
+                if (index < 0)
+                {
+                    // The section holds only comments or blank lines, so the key goes in front of
+                    // them, right under the header that SaveFile writes for it.
+                    entry = new ConfigEntry();
+                    entry.IsComment = false;
+                    entry.Section = section;
+                    entry.Key = key;
+                    entry.Value = value;
+                    this.entries.Insert(first, entry);
                 }
             }
         }

@@ -1198,8 +1198,8 @@ namespace BririLor
 
         /// <summary>
         /// This copies every field, including the read-only PNBK and PNCK values and the last
-        /// ErrorMessage, onto an existing target instance. It copies fields directly, so setter
-        /// checks such as ClipSaveFormat and CommentLevel are not applied. A new field must be
+        /// ErrorMessage, onto an existing target instance. It copies fields directly, TVFont aside,
+        /// so setter checks such as ClipSaveFormat and CommentLevel are not applied. A new field must be
         /// added here or it will not be copied.
         /// </summary>
         public void Copy(ref AppSettings target)
@@ -1305,10 +1305,8 @@ namespace BririLor
             target._tvBorder = _tvBorder;
             target._tvCols = _tvCols;
             target._tvExpand = _tvExpand;
-            // The Font is assigned by reference, not rebuilt, so after Copy both instances hold
-            // the same Font object. Setting TVFont on either one disposes that shared object
-            // before replacing its own field.
-            target._tvFont = _tvFont;
+            // The TVFont setter rebuilds the Font, so each instance keeps and disposes its own.
+            target.TVFont = _tvFont;
             target._tvGridLines = _tvGridLines;
             target._tvLabelBCust = _tvLabelBCust;
             target._tvLabelBNorm = _tvLabelBNorm;
@@ -1424,6 +1422,11 @@ namespace BririLor
             _tvRows = 6;
             _tvMCols = 10;
             _tvMRows = 3;
+            // The constructor comes here before any font exists; a reset frees the old one.
+            if (_tvFont != null)
+            {
+                _tvFont.Dispose();
+            }
             _tvFont = new Font("Tahoma", 8.0f, FontStyle.Regular);
             _tvGridLines = true;
             _tvLabelBCust = Color.FromArgb(128, 255, 128);

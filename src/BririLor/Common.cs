@@ -1420,7 +1420,7 @@ namespace BririLor
         /// </summary>
         public static bool ValidEMail(string inStr)
         {
-            System.Text.RegularExpressions.Regex test = new System.Text.RegularExpressions.Regex("^[-a-zA-Z0-9][-.a-zA-Z0-9]*@[-.a-zA-Z0-9]+(\\.[-.a-zA-Z0-9]+)*\\.(" + "com" + "|" + "edu" + "|" + "biz" + "|" + "org" + "|" + "gov" +
+            System.Text.RegularExpressions.Regex test = new System.Text.RegularExpressions.Regex("^[-a-zA-Z0-9][-.a-zA-Z0-9]*@[-.a-zA-Z0-9]+(\\.[-.a-zA-Z0-9]+)*\\.(" + "com" + "|" + "net" + "|" + "edu" + "|" + "biz" + "|" + "org" + "|" + "gov" +
                 "|" + "mil" + "|" + "info" + "|" + "tv" + "|" + "cc" + "|" + "mobi" + "|" + "travel" + "|" + "museum" + "|" + "aero" + "|" + "name" + "|" + "coop" +
                 "|" + "int" + "|" + "pro" + "|" + "ad" + "|" + "ae" + "|" + "af" + "|" + "ag" + "|" + "ai" + "|" + "al" + "|" + "am" + "|" + "an" + "|" + "ao" + "|" + "aq" + "|" + "ar" +
                 "|" + "as" + "|" + "at" + "|" + "au" + "|" + "aw" + "|" + "az" + "|" + "ba" + "|" + "bb" + "|" + "bd" + "|" + "be" + "|" + "bf" + "|" + "bg" + "|" + "bh" + "|" + "bi" +
@@ -1440,7 +1440,8 @@ namespace BririLor
                 "|" + "sj" + "|" + "sk" + "|" + "sl" + "|" + "sm" + "|" + "sn" + "|" + "so" + "|" + "sr" + "|" + "st" + "|" + "sv" + "|" + "sy" + "|" + "sz" + "|" + "tc" + "|" + "td" +
                 "|" + "tf" + "|" + "tg" + "|" + "th" + "|" + "tj" + "|" + "tk" + "|" + "tm" + "|" + "tn" + "|" + "to" + "|" + "tp" + "|" + "tr" + "|" + "tt" + "|" + "tv" + "|" + "tw" +
                 "|" + "tz" + "|" + "ua" + "|" + "ug" + "|" + "uk" + "|" + "um" + "|" + "us" + "|" + "uy" + "|" + "uz" + "|" + "va" + "|" + "vc" + "|" + "ve" + "|" + "vg" + "|" + "vi" +
-                "|" + "vn" + "|" + "vu" + "|" + "wf" + "|" + "ws" + "|" + "ye" + "|" + "yt" + "|" + "yu" + "|" + "za" + "|" + "zm" + "|" + "zw" + ")$");
+                "|" + "vn" + "|" + "vu" + "|" + "wf" + "|" + "ws" + "|" + "ye" + "|" + "yt" + "|" + "yu" + "|" + "za" + "|" + "zm" + "|" + "zw" + ")$",
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
             return test.IsMatch(inStr);
         }

@@ -187,12 +187,14 @@ namespace BririLor
             get
             {
                 if (!bOpen) throw new Exception("datafile is not opened");
+                long lPos = fData.Position;
                 fData.Position = iEffective;
                 nDate0 = ReadShort();
                 nDate1 = ReadByte();
                 nDate2 = ReadByte();
                 nDate3 = ReadByte();
                 nDate4 = ReadByte();
+                fData.Position = lPos;
                 return new DateTime(nDate0, nDate1, nDate2, nDate3, nDate4, 0);
             }
         }
@@ -568,6 +570,7 @@ namespace BririLor
                 sErr = "file creation failed for " + sFile + ": " + e.Message;
 
                 // make sure we are closed
+                bOpen = false;
                 if (fData != null)
                 {
                     fData.Close();
@@ -586,6 +589,7 @@ namespace BririLor
         public void SetDate(DateTime value)
         {
             if (!bOpen || readOnly) throw new Exception("Please Open the file in ReadWrite mode to set the effective date");
+            long lPos = fData.Position;
             fData.Position = iEffective;
 
             bool use = bCrcUse;
@@ -598,6 +602,7 @@ namespace BririLor
             WriteByte((byte)value.Minute);
 
             bCrcUse = use;
+            fData.Position = lPos;
         }
 
         /// <summary>
@@ -968,7 +973,7 @@ namespace BririLor
             else if (temp == 2) kind = DateTimeKind.Utc;
             else kind = DateTimeKind.Unspecified;
 
-            return new DateTime(year, month, day, hour, min, sec, kind);
+            return new DateTime(year, month, day, hour, min, sec, msec, kind);
         }
         
         /// <summary>

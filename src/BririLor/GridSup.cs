@@ -35,9 +35,11 @@ namespace BririLor
         /// </summary>
         public void SaveTopLeftCell()
         {
-            // FirstDisplayedCell is null when nothing is displayed, so this throws on an empty
-            // grid.
+            // FirstDisplayedCell is null when nothing is displayed, so an empty grid keeps the
+            // cell saved before.
             DataGridViewCell topLeftCell = grid.FirstDisplayedCell;
+            if (topLeftCell == null)
+                return;
 
             this.firstRow = topLeftCell.RowIndex;
             this.firstCol = topLeftCell.ColumnIndex;
@@ -75,6 +77,9 @@ namespace BririLor
             // One row height is subtracted before dividing. With height 200, no scroll bar and
             // rows of 20, (200 - 20) / 20 = 9 rows are counted.
             int heightOfVisible = (gridHeight - (hscroll + rowHeight)) / rowHeight;
+            // A grid shorter than two rows still shows the last row at the top.
+            if (heightOfVisible < 1)
+                heightOfVisible = 1;
 
             int rowN = grid.RowCount - 1;
 
